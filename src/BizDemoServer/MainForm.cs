@@ -1,0 +1,130 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Media;
+
+
+namespace BizDemoServer
+{
+	public partial class MainForm : Form
+	{
+		private string SendMess = "";
+
+		public MainForm()
+		{
+			InitializeComponent();
+		}
+		/// <summary>
+		/// Serves one client at a time on port 5555; the next client is accepted only after the
+		/// current one disconnects.
+		/// </summary>
+		void StartTcpServer()
+		{
+			TcpListener listener = null;
+			NetworkStream stream = null;
+			StreamReader reader = null;
+			StreamWriter writer = null;
+			TcpClient tcpClient = null;
+
+			Int32 port = 5555;
+
+			try
+			{
+				listener = new TcpListener(port);
+				listener.Start();
+				while (true)
+				{
+					tcpClient = listener.AcceptTcpClient();
+					stream = tcpClient.GetStream();
+					reader = new StreamReader(stream, Encoding.UTF8);
+					writer = new StreamWriter(stream, Encoding.UTF8);
+					string str = string.Empty;
+					while (tcpClient.Connected)
+					{
+						// Peek gates ReadLine so the loop can keep coming back to check for a
+						// queued reply.
+						if(reader.Peek()>0)
+						{
+							str = reader.ReadLine();
+							Util.DebugLog.AddMsg(str);
+							writer.Flush();
+						}
+						if(SendMess!="")
+						{
+							writer.WriteLine(SendMess);
+							SendMess = "";
+						}
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e.Message);
+			}
+			finally
+			{
+				writer?.Close();
+				reader?.Close();
+				tcpClient?.Close();
+				stream?.Close();
+			}
+		}
+		void MainForm_Load(object sender, EventArgs e)
+		{
+			udpClient = new Util.UDPserver();
+			udpClient.Start(9900);
+
+			StreamReader fUdp = new StreamReader("./udp.txt");
+			StreamReader fTcp = new StreamReader("./tcp.txt");
+			while (fUdp.EndOfStream == false)
+				cbUDP.Items.Add(fUdp.ReadLine());
+			while (fTcp.EndOfStream == false)
+				cbTCP.Items.Add(fTcp.ReadLine());
+			fUdp.Close();
+			fTcp.Close();
+		}
+
+		void tmrMain_Tick(object sender, EventArgs e)
+		{
+			// An empty string means the queue is empty, so an empty message stops draining until
+			// the next tick.
+			for (string str; (str = Util.DebugLog.GetMsg()) != "";)
+			{
+				if (msgBox != null)
+				{
+					int lines = msgBox.Lines.Length;
+					if (lines > 10000) msgBox.Clear();
+					msgBox.AppendText(str + "\n");
+				}
+				msgBox.SelectionStart = msgBox.Text.Length;
+				msgBox.ScrollToCaret();
+			}
+			for (string str; (str = Util.NetMsg.GetMsg()) != "";)
+			{
+				Util.DebugLog.AddMsg(str);
+			}
+		}
+		void UdpSend(string str)
+		{
+			var udpClient = new UdpClient();
+			var replyBytes = Encoding.UTF8.GetBytes(str);
+			// Broadcasts go to 9901 while this form's listener binds 9900, so its own sends are
+			// not received here.
+			udpClient.Send(replyBytes, replyBytes.Length, "255.255.255.255", 9901);
+			udpClient.Dispose();
+		}
+		void button1_Click(object sender, EventArgs e)
+		{
+			UdpSend(cbUDP.Text.Trim());
+		}
+
+		void button2_Click(object sender, EventArgs e)
+		{
+			// Only one reply is queued at a time; clicking again before the TCP loop sends it
+			// replaces it.
+			SendMess = cbTCP.Text.Trim();
+		}
+	}
+}
