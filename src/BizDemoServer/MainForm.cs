@@ -43,17 +43,19 @@ namespace BizDemoServer
 					string str = string.Empty;
 					while (tcpClient.Connected)
 					{
-						// Peek gates ReadLine so the loop can keep coming back to check for a
+						// Poll (bytes on the socket, or the client closed) and Peek (lines already
+						// buffered) gate ReadLine so the loop can keep coming back to check for a
 						// queued reply.
-						if(reader.Peek()>0)
+						if(tcpClient.Client.Poll(0, SelectMode.SelectRead) || reader.Peek()>0)
 						{
 							str = reader.ReadLine();
+							if (str == null) break;
 							Util.DebugLog.AddMsg(str);
-							writer.Flush();
 						}
 						if(SendMess!="")
 						{
 							writer.WriteLine(SendMess);
+							writer.Flush();
 							SendMess = "";
 						}
 					}
@@ -75,6 +77,7 @@ namespace BizDemoServer
 		{
 			udpClient = new Util.UDPserver();
 			udpClient.Start(9900);
+			new System.Threading.Thread(StartTcpServer) { IsBackground = true }.Start();
 
 			StreamReader fUdp = new StreamReader("./udp.txt");
 			StreamReader fTcp = new StreamReader("./tcp.txt");
@@ -112,7 +115,7 @@ namespace BizDemoServer
 			var replyBytes = Encoding.UTF8.GetBytes(str);
 			// Broadcasts go to 9901 while this form's listener binds 9900, so its own sends are
 			// not received here.
-			udpClient.Send(replyBytes, replyBytes.Length, "255.255.255.255", 9901);
+			udpClient.Send(replyBytes, replyBytes.Length, Environment.GetEnvironmentVariable("BIZDEMO_UDP_HOST") ?? "255.255.255.255", 9901);
 			udpClient.Dispose();
 		}
 		void button1_Click(object sender, EventArgs e)
