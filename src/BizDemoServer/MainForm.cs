@@ -40,30 +40,38 @@ namespace BizDemoServer
 					stream = tcpClient.GetStream();
 					reader = new StreamReader(stream, Encoding.UTF8);
 					writer = new StreamWriter(stream, Encoding.UTF8);
-					string str = string.Empty;
-					while (tcpClient.Connected)
+					string str = null;
+					try
 					{
-						// Poll (bytes on the socket, or the client closed) and Peek (lines already
-						// buffered) gate ReadLine so the loop can keep coming back to check for a
-						// queued reply.
-						if(tcpClient.Client.Poll(0, SelectMode.SelectRead) || reader.Peek()>0)
+						while (tcpClient.Connected)
 						{
-							str = reader.ReadLine();
-							if (str == null) break;
-							Util.DebugLog.AddMsg(str);
-						}
-						if(SendMess!="")
-						{
-							writer.WriteLine(SendMess);
-							writer.Flush();
-							SendMess = "";
+							// Poll (bytes on the socket, or the client closed) and Peek (lines already
+							// buffered) gate ReadLine so the loop can keep coming back to check for a
+							// queued reply. Peek is asked only once a line was read: on a fresh reader
+							// it would wait for the client's first bytes.
+							if(tcpClient.Client.Poll(0, SelectMode.SelectRead) || (str != null && reader.Peek()>0))
+							{
+								str = reader.ReadLine();
+								if (str == null) break;
+								Util.DebugLog.AddMsg(str);
+							}
+							if(SendMess!="")
+							{
+								writer.WriteLine(System.Threading.Interlocked.Exchange(ref SendMess, ""));
+								writer.Flush();
+							}
 						}
 					}
+					catch (IOException e)
+					{
+						Util.DebugLog.AddMsg(e.Message);
+					}
+					tcpClient.Close();
 				}
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine(e.Message);
+				Util.DebugLog.AddMsg(e.Message);
 			}
 			finally
 			{
@@ -80,12 +88,12 @@ namespace BizDemoServer
 			new System.Threading.Thread(StartTcpServer) { IsBackground = true }.Start();
 
 			StreamReader fUdp = new StreamReader("./udp.txt");
-			StreamReader fTcp = new StreamReader("./tcp.txt");
 			while (fUdp.EndOfStream == false)
 				cbUDP.Items.Add(fUdp.ReadLine());
+			fUdp.Close();
+			StreamReader fTcp = new StreamReader("./tcp.txt");
 			while (fTcp.EndOfStream == false)
 				cbTCP.Items.Add(fTcp.ReadLine());
-			fUdp.Close();
 			fTcp.Close();
 		}
 

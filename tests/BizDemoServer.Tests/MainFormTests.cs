@@ -125,11 +125,10 @@ namespace BizDemoServer.Tests
 		[Fact]
 		public void SendTcpQueuesOneReplyAndABlankOneSendsNothing()
 		{
-			var (client, reader, stream) = Connect();
+			var (client, reader, _) = Connect();
 			using (client)
 			{
-				Write(stream, "reply please\n");
-				app.WaitForLog("reply please");
+				// Before the client has written anything.
 				app.Click("cbTCP", "   ", "button2");
 				Thread.Sleep(300);
 				app.Click("cbTCP", " the reply ", "button2");
