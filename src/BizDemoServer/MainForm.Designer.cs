@@ -1,5 +1,3 @@
-using System.ComponentModel;
-
 namespace BizDemoServer
 {
     public partial class MainForm : System.Windows.Forms.Form

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
-using System.Media;
 
 
 namespace BizDemoServer

@@ -1,10 +1,7 @@
 using System;
 using System.Net;
-using System.Windows.Forms;
 using System.Net.Sockets;
 using System.Text;
-using static System.Net.Mime.MediaTypeNames;
-using Util;
 
 namespace Util
 {
