@@ -2,7 +2,7 @@ namespace BizDemoServer
 {
     public partial class MainForm : System.Windows.Forms.Form
     {
-        private Util.UDPserver udpClient;
+        private Util.UDPserver udpServer;
         private System.Windows.Forms.RichTextBox msgBox;
         private System.Windows.Forms.Timer tmrMain;
         private System.Windows.Forms.ComboBox cbUDP;

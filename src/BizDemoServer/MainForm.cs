@@ -82,8 +82,8 @@ namespace BizDemoServer
 		}
 		void MainForm_Load(object sender, EventArgs e)
 		{
-			udpClient = new Util.UDPserver();
-			udpClient.Start(9900);
+			udpServer = new Util.UDPserver();
+			udpServer.Start(9900);
 			new System.Threading.Thread(StartTcpServer) { IsBackground = true }.Start();
 
 			StreamReader fUdp = new StreamReader("./udp.txt");
