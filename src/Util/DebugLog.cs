@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Util
 {
@@ -36,11 +35,9 @@ namespace Util
 	    public static void Dump(string title, byte [] dat, int len)
 	    {
 	        string str = title + "(" + len.ToString() + "):";
-            var seg = new List<byte>();
-            for(int i = 0; i < len; i++) seg.Add(dat[i]);
-            foreach (byte v in seg)
+            for(int i = 0; i < len; i++)
             {
-                str += $"{v:X02}" + " ";
+                str += $"{dat[i]:X02} ";
             }
 	        AddMsg(str);
 	    }

@@ -109,7 +109,6 @@ namespace Util
 					IPEndPoint remoteEP = new IPEndPoint(IPAddress.Any, PORT_NUMBER);
 					byte[] rcvBytes = udp.EndReceive(ar, ref remoteEP);
 					var receivedText = Encoding.UTF8.GetString(rcvBytes);
-					string remoteIP = remoteEP.Address.ToString();
 					// The next receive starts before the handler runs; an exception before this
 					// line ends listening for good.
 					StartListening();
